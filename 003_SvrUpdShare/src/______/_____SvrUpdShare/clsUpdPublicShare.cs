@@ -1,0 +1,32 @@
+using System;
+using System.Data;
+
+namespace Jalnero.Lib.SvrUpdShare
+{
+    //  通用参数
+    public class clsUpdPublicShare
+    {
+        public static string[] mArrUpdateExCopy = null;     //  升级数组信息：升级时要拷贝的文件集合
+        public static string[] mArrUpdateExMd5 = null;      //  升级数组信息：升级时要拷贝的文件Md5集合
+
+        [Serializable]
+        public struct AnswerHead
+        {
+            public Int16 CmdId;
+            public string CmdMsg;
+            public DataTable dt;
+            public long RawLength;
+            public byte[] ByteForFile;
+        }
+
+        [Serializable]
+        public struct RequestHead
+        {
+            public Int16 CmdId;
+            public string CmdMsg;
+            public DataSet ds;
+            public long RawLength;
+            public byte[] ByteForFile;
+        }
+    }
+}
