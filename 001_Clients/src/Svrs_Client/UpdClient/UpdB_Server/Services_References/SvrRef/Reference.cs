@@ -45,4 +45,33 @@ namespace Jalnero.Lib.SvrUpdClient.SvcRef {
         [System.ServiceModel.OperationContractAttribute(Action="http://DfWsServer.dal/IFactory/ReadByteFromFile", ReplyAction="http://DfWsServer.dal/IFactory/ReadByteFromFileResponse")]
         byte[] ReadByteFromFile(string strFilePath);
     }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class FactoryClient : System.ServiceModel.ClientBase<Jalnero.Lib.SvrUpdClient.SvcRef.IFactory> {
+        
+        public FactoryClient(string endpointConfigurationName) : 
+                base(endpointConfigurationName) {
+        }
+        
+        public System.Data.DataTable GetUpdateFileList() {
+            return base.Channel.GetUpdateFileList();
+        }
+        
+        public string GetUpdateVersion() {
+            return base.Channel.GetUpdateVersion();
+        }
+        
+        public string[] GetUpdateExCopy() {
+            return base.Channel.GetUpdateExCopy();
+        }
+        
+        public string[] GetUpdateExMd5() {
+            return base.Channel.GetUpdateExMd5();
+        }
+        
+        public byte[] ReadByteFromFile(string strFilePath) {
+            return base.Channel.ReadByteFromFile(strFilePath);
+        }
+    }
 }

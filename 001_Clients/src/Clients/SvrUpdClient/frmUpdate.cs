@@ -1,0 +1,54 @@
+using System;
+using System.Windows.Forms;
+using Jalnero.Lib.SvrUpdClient;
+using Jalnero.Lib.Utility.FileHelper;
+
+namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
+{
+    /// <summary>
+    /// 更新窗口：显示进度并执行文件更新，完成后自动关闭
+    /// </summary>
+    public partial class frmUpdate : Form
+    {
+        private string mStrArgs = "";
+
+        public frmUpdate(string strArgs)
+        {
+            InitializeComponent();
+            mStrArgs = strArgs;
+        }
+
+        private void frmUpdate_Shown(object sender, EventArgs e)
+        {
+            timer1.Enabled = true;
+            try
+            {
+                //WebService有文件列表则走Http，否则走Tcp端口
+                if (clsUpdClientPublic.mFileListXml.Rows.Count > 0)
+                    clsUpdClientHttp.ClientFileUpdHttp();
+                else
+                    clsUpdClientTcp.ClientFileUpdTcp();
+            }
+            catch (Exception ex)
+            {
+                clsTxt.WriteLogTxt("", "DfClientLog.txt", "frmUpdate", ex.ToString());
+                clsUpdClientPublic.mIsUpdateEnd = true;
+            }
+        }
+
+        //更新进度条UI，更新完成后关闭窗口
+        private void timer1_Tick(object sender, EventArgs e)
+        {
+            lblMsg1.Text = clsUpdClientPublic.lblMsg1_Text;
+            lblMsg1.Visible = clsUpdClientPublic.lblMsg1_Visible;
+            lblMsg2.Text = clsUpdClientPublic.lblMsg2_Text;
+            probar.Maximum = Math.Max(clsUpdClientPublic.probar_Maximum, 1);
+            probar.Value = Math.Min(Math.Max(clsUpdClientPublic.probar_Value, 0), probar.Maximum);
+            if (clsUpdClientPublic.mIsUpdateEnd)
+            {
+                timer1.Enabled = false;
+                this.Close();
+            }
+        }
+    }
+}
