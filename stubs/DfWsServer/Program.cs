@@ -71,6 +71,7 @@ namespace DfWsServer
             }
 
             BasicHttpBinding binding = new BasicHttpBinding();
+            binding.HostNameComparisonMode = HostNameComparisonMode.Exact;
             binding.MaxReceivedMessageSize = int.MaxValue;
             binding.MaxBufferSize = int.MaxValue;
             binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
