@@ -110,6 +110,12 @@ namespace DfClient.Tests
         }
 
         [Fact]
+        public void TcpUpdate_WhenTheWebServiceListIsEmpty_BringsTheFolderInLine()
+        {
+            UpdateFolders("--tcp");
+        }
+
+        [Fact]
         public void NoServer_LogsAndExits_AndStillStartsTheApp()
         {
             Assert.Contains("WebService服务器连接失败,退出!", RunClient());

@@ -68,5 +68,25 @@ namespace DfClient.Tests
             Directory.CreateDirectory(Path.Combine(mStrPath, "adir"));
             Assert.ThrowsAny<Exception>(() => clsUpdClientPublic.FileDelete(Path.Combine(mStrPath, "adir")));
         }
+
+        [Fact]
+        public void TransactFile_PromotesEveryTmpFileOnSuccess_AndRemovesThemOnFailure()
+        {
+            clsUpdClientPublic.mCurAPPName = "DfClient";
+            NewFile("a.txt", "old");
+            NewFile("tmp_a.txt", "new");
+            NewFile("tmp_b.txt", "new");
+
+            clsUpdClientPublic.TransactFile(true, mStrPath);
+
+            Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "a.txt")));
+            Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "b.txt")));
+            NewFile("tmp_a.txt", "newer");
+
+            clsUpdClientPublic.TransactFile(false, mStrPath);
+
+            Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "a.txt")));
+            Assert.Empty(Directory.GetFiles(mStrPath, "tmp_*"));
+        }
     }
 }

@@ -66,6 +66,9 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
             DataTable dt = clsUpdClientPublic.mFileListXml;
             if (dt.Rows.Count == 0)
             {
+                System.Net.IPHostEntry IPHost = System.Net.Dns.GetHostByAddress(System.Net.IPAddress.Parse(Utility.FileHelper.clsConfig.GetKeyValue("ServerIP")));
+                clsUpdClientTcp.m_client.Connect(Utility.SystemWinHelper.clsEnvironment.SelectIpFromString(IPHost, Utility.FileHelper.clsConfig.GetKeyValue("ServerIP")), int.Parse(Utility.FileHelper.clsConfig.GetKeyValue("UpdatePort")));
+                clsUpdClientTcp.m_NetworkStream = clsUpdClientTcp.m_client.GetStream();
                 clsUpdPublicShare.RequestHead rhCommand = new clsUpdPublicShare.RequestHead();
                 rhCommand.CmdId = (int)clsUpdPublicShare.enPortCommand.FileListRequest;
                 BinaryFormatter bfSendMessage = new BinaryFormatter();
@@ -135,10 +138,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
 
                         if (strFile.Length > 4 && strFile.Substring(0, 4).ToLower() == "tmp_")
                         {//临时文件
-                            if (strFile.ToLower().Substring(4).IndexOf(mCurAPPName.ToLower()) != 0 && strFile.ToLower().Substring(4).IndexOf("userprotocol") != 0)
-                            {
-                            }                         //  //将父应用程序(更新包)  如果更新成功 复制重命名
-                            else
+                            //将父应用程序(更新包)及其他文件  如果更新成功 复制重命名
                             {
                                 if (IsSuccessful)
                                 {

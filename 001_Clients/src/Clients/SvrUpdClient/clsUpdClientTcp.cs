@@ -24,9 +24,6 @@ namespace Jalnero.Lib.SvrUpdClient
         /// <returns></returns>
         static public void ClientFileUpdTcp()
         {
-            System.Net.IPHostEntry IPHost = System.Net.Dns.GetHostByAddress(System.Net.IPAddress.Parse(Utility.FileHelper.clsConfig.GetKeyValue("ServerIP")));
-            m_client.Connect(Utility.SystemWinHelper.clsEnvironment.SelectIpFromString(IPHost, Utility.FileHelper.clsConfig.GetKeyValue("ServerIP")), int.Parse(Utility.FileHelper.clsConfig.GetKeyValue("UpdatePort")));
-            m_NetworkStream = m_client.GetStream();
             clsUpdClientPublic.TmpFilesDelete();
             clsUpdClientPublic.mCurAPPName = Utility.SystemWinHelper.clsEnvironment.GetCurProcess();
             bool IsSocketSuccessful = false, IsSuccessful = false;
