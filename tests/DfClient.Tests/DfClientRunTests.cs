@@ -63,7 +63,7 @@ namespace DfClient.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process p = Process.Start(psi))
             {
-                Assert.True(p.WaitForExit(120000), "DfClient did not end");
+                Assert.True(p.WaitForExit(120000), "DfClient did not end: " + ClientFile("DfClientLog.txt"));
             }
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(mStrClient, "started.txt")); i++) Thread.Sleep(100);
             Assert.Equal(" a1 b2", " " + ClientFile("started.txt").Trim());

@@ -177,7 +177,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
             if (strIn.Length > iCount) return strIn;
 
             retstr = strIn;
-            for (i = 0; i <= iCount - strIn.Length; i++)
+            for (i = 0; i < iCount - strIn.Length; i++)
             {
                 retstr += FChar;
             }
@@ -319,7 +319,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
             string retStr = "";
             if (strValue != "")
             {
-                if (strValue.IndexOf("%") > 0)
+                if (strValue.IndexOf("%") > -1)
                 {
                     retStr = " and " + strCol.Trim() + @" like '" + strValue.Trim().Replace("'", "''") + @"'";
                 }
