@@ -33,7 +33,11 @@ namespace DfClient.Tests
 
         public void Dispose()
         {
-            if (mServer != null && !mServer.HasExited) mServer.Kill();
+            if (mServer != null && !mServer.HasExited)
+            {
+                mServer.Kill();
+                mServer.WaitForExit();
+            }
             Directory.Delete(mStrRoot, true);
         }
 
@@ -63,7 +67,9 @@ namespace DfClient.Tests
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process p = Process.Start(psi))
             {
-                Assert.True(p.WaitForExit(120000), "DfClient did not end: " + ClientFile("DfClientLog.txt"));
+                bool bEnded = p.WaitForExit(120000);
+                if (!bEnded) p.Kill();
+                Assert.True(bEnded, "DfClient did not end: " + ClientFile("DfClientLog.txt"));
             }
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(mStrClient, "started.txt")); i++) Thread.Sleep(100);
             Assert.Equal(" a1 b2", " " + ClientFile("started.txt").Trim());

@@ -21,6 +21,9 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
         private void frmUpdate_Shown(object sender, EventArgs e)
         {
             timer1.Enabled = true;
+            //更新在UI线程同步调用WebService，不能让其异步回调排入本窗口的消息队列
+            System.Threading.SynchronizationContext scForm = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 //WebService有文件列表则走Http，否则走Tcp端口
@@ -33,6 +36,10 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
             {
                 clsTxt.WriteLogTxt("", "DfClientLog.txt", "frmUpdate", ex.ToString());
                 clsUpdClientPublic.mIsUpdateEnd = true;
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(scForm);
             }
         }
 
