@@ -21,9 +21,9 @@ namespace DfClient.Tests
             mStrClient = Path.Combine(mStrRoot, "client");
             mStrServer = Path.Combine(mStrRoot, "server");
             Directory.CreateDirectory(Path.Combine(mStrServer, "sub"));
+            Directory.CreateDirectory(mStrClient);
             foreach (string strFile in Directory.GetFiles(GetDir("DfClientDir")))
             {
-                Directory.CreateDirectory(mStrClient);
                 File.Copy(strFile, Path.Combine(mStrClient, Path.GetFileName(strFile)));
             }
             // the StartApp program of the settings: records the arguments it was started with

@@ -10,12 +10,9 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
     /// </summary>
     public partial class frmUpdate : Form
     {
-        private string mStrArgs = "";
-
         public frmUpdate(string strArgs)
         {
             InitializeComponent();
-            mStrArgs = strArgs;
         }
 
         private void frmUpdate_Shown(object sender, EventArgs e)
