@@ -14,8 +14,8 @@ namespace DfClient.Tests
         public void HostAndAddresses_AreThisMachines_SelectIpFromStringPicksTheGivenOne()
         {
             Assert.Equal(Dns.GetHostName(), clsEnvironment.GetHostName());
-            string strAll = string.Concat(Dns.GetHostEntry(Dns.GetHostName()).AddressList.Select(a => a.ToString()));
-            Assert.Equal(strAll.Substring(0, System.Math.Min(15, strAll.Length)), clsEnvironment.GetHostIP());
+            IPAddress ipv4 = Dns.GetHostEntry(Dns.GetHostName()).AddressList.First(a => a.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork);
+            Assert.Equal(ipv4.ToString(), clsEnvironment.GetHostIP());
 
             IPHostEntry host = new IPHostEntry();
             host.AddressList = new IPAddress[] { IPAddress.Parse("::1"), IPAddress.Loopback };
@@ -38,6 +38,8 @@ namespace DfClient.Tests
             Assert.Equal("C:\\Web\\Site", clsEnvironment.WebRootPath("C:\\Web\\Site\\bin\\"));
             Assert.Equal("http://host/site", clsEnvironment.WebRootPath("http://host/site/"));
             Assert.Equal(Application.StartupPath, clsEnvironment.GetMainRootPath());
+            Assert.True(clsEnvironment.isExistsDirectory(Application.StartupPath));
+            Assert.False(clsEnvironment.isExistsDirectory(Application.StartupPath + "\\nosuchdir"));
             Assert.Equal(Application.StartupPath.Replace("DortarenWinApp", "DortarenBaseClass"), clsEnvironment.GetBaseClassPath());
         }
 

@@ -28,6 +28,7 @@ namespace DfClient.Tests
             Assert.Equal("localhost", clsIni.GetINI("Server", "IP", strFile));
             Assert.Equal("127.0.0.2", clsIni.GetINI("Client", "IP", "", strFile));
             Assert.Equal("", clsIni.GetINI("Server", "Port", strFile));
+            Assert.Equal("8731", clsIni.GetINI("Server", "Port", "8731", strFile));
         }
 
         [Fact]
@@ -40,6 +41,7 @@ namespace DfClient.Tests
 
             Assert.Equal("2.0", clsIni.DfAppProfileRead("UpdateVersion", "1.0", mStrDir));
             Assert.Equal("2.0", clsIni.GetINI("UserProfile", "UpdateVersion", "", "DfAppProfile", mStrDir));
+            Assert.Equal("x", clsIni.DfAppProfileRead("Other", "x", mStrDir));
         }
     }
 }

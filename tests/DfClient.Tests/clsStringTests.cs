@@ -23,6 +23,7 @@ namespace DfClient.Tests
             Assert.Equal("12", clsString.GetSubString("ip=12 'x", "ip=", 2));
             Assert.Equal("1.2.3.4", clsString.GetSubString("您的IP是：[1.2.3.4] 来自", "[", 200, "]"));
             Assert.Equal("abc", clsString.GetSubString("abc]def", "", 0, "]"));
+            Assert.Equal("abc", clsString.GetSubString("abc]def", "", 5, "]"));
             Assert.Equal("de", clsString.GetSubString("abc]def", "]", 2, ""));
             Assert.Equal("", clsString.GetSubString("abc", "x", 0, "c"));
             Assert.Equal("12", clsString.GetSubStringA("a=12;b", "a=", 10, ";"));

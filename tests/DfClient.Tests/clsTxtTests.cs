@@ -43,6 +43,7 @@ namespace DfClient.Tests
 
             clsTxt.WriteNodeToTxt(strFile, "Server", "10.0.0.1");
             Assert.Equal("10.0.0.1", clsTxt.ReadNodeFromTxt(strFile, "Server").Trim());
+            Assert.Equal("", clsTxt.ReadNodeFromTxt(strFile, "Port"));
         }
 
         [Fact]

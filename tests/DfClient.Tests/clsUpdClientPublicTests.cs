@@ -1,8 +1,16 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule;
+using Jalnero.Lib.SvrUpdClient;
 using Jalnero.Lib.SvrUpdShare;
 using Xunit;
 
@@ -87,6 +95,45 @@ namespace DfClient.Tests
 
             Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "a.txt")));
             Assert.Empty(Directory.GetFiles(mStrPath, "tmp_*"));
+        }
+
+        [Fact]
+        public void TcpAnswers_OfAnotherTypeThanAnswerHead_AreRefused()
+        {
+            // a peer on the settings' ServerIP and UpdatePort that answers each connection with a list, not an AnswerHead
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            List<TcpClient> peers = new List<TcpClient>();
+            listener.Start();
+            int iPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            string strSetting = Path.Combine(Application.StartupPath, "DfAppSetting.xml");
+            File.WriteAllText(strSetting, "<DfAppSetting><Setting><ServerIP>127.0.0.1</ServerIP><UpdatePort>" + iPort + "</UpdatePort></Setting></DfAppSetting>");
+            Task server = Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    peers.Add(listener.AcceptTcpClient());
+                    new BinaryFormatter().Serialize(peers[i].GetStream(), new ArrayList { "a" });
+                }
+            });
+            try
+            {
+                clsUpdClientPublic.mFileListXml = new DataTable();
+                clsUpdClientTcp.m_client = new TcpClient();
+                Assert.Throws<SerializationException>(() => clsUpdClientPublic.GetServerFileListInfo());
+
+                clsUpdClientTcp.m_client = new TcpClient();
+                clsUpdClientTcp.m_client.Connect(IPAddress.Loopback, iPort);
+                clsUpdClientTcp.m_NetworkStream = clsUpdClientTcp.m_client.GetStream();
+                Assert.Throws<SerializationException>(() => clsUpdClientTcp.TransactAnswerCommand());
+            }
+            finally
+            {
+                server.Wait(10000);
+                clsUpdClientTcp.m_client.Close();
+                peers.ForEach(p => p.Close());
+                listener.Stop();
+                File.Delete(strSetting);
+            }
         }
     }
 }

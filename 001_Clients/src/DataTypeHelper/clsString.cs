@@ -275,6 +275,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
                 }
                 else
                 {
+                    if (intCount > intEndIndex) intCount = intEndIndex;
                     return clsString.USubstring(strContent, intEndIndex - intCount,
                         intCount);
                 }

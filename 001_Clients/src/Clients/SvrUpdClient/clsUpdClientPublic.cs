@@ -74,6 +74,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                 BinaryFormatter bfSendMessage = new BinaryFormatter();
                 bfSendMessage.Serialize(clsUpdClientTcp.m_NetworkStream, rhCommand);
                 clsUpdClientTcp.m_NetworkStream.Flush();
+                bfSendMessage.Binder = new clsAnswerHeadBinder();
                 clsUpdPublicShare.AnswerHead ahTCPCommand = (clsUpdPublicShare.AnswerHead)bfSendMessage.Deserialize(clsUpdClientTcp.m_NetworkStream);
                 dt = ahTCPCommand.dt;
             }

@@ -9,6 +9,7 @@ using System.IO;
 using Jalnero.Lib.Utility.DataTypeHelper;
 using System.Data;
 using Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule;
+using System.Runtime.Serialization;
 
 
 
@@ -68,6 +69,7 @@ namespace Jalnero.Lib.SvrUpdClient
             try
             {
                 BinaryFormatter bfGetMessage = new BinaryFormatter();
+                bfGetMessage.Binder = new clsAnswerHeadBinder();
                 clsUpdPublicShare.AnswerHead ahTCPCommand = (clsUpdPublicShare.AnswerHead)bfGetMessage.Deserialize(m_NetworkStream);
                 switch (ahTCPCommand.CmdId)
                 {
@@ -171,6 +173,20 @@ namespace Jalnero.Lib.SvrUpdClient
             {
                 throw ex;
             }
+        }
+    }
+
+    //  TCP回应只还原回应头及其文件列表所用的类型，其余类型一律拒绝
+    public class clsAnswerHeadBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type[] arrTypes = new Type[] { typeof(clsUpdPublicShare.AnswerHead), typeof(DataTable), typeof(Version) };
+            foreach (Type tEach in arrTypes)
+            {
+                if (tEach.FullName == typeName) return tEach;
+            }
+            throw new SerializationException("不允许的类型: " + typeName);
         }
     }
 }

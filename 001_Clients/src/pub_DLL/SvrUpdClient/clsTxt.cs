@@ -208,7 +208,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                 DataRow[] rowsCustomers = dtOut.Select("Name='" + (strName ?? "").Replace("'", "''") + "'");
 
                 //返回
-                strValue = rowsCustomers[0]["Value"].ToString();
+                if (rowsCustomers.Length > 0) strValue = rowsCustomers[0]["Value"].ToString();
 
                 return strValue;
             }

@@ -36,7 +36,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         }
 
         /// <summary>
-        /// Get the localhost IP,but returns more than one lines
+        /// Get the localhost IP,the first IPv4 one when it has more than one
         /// </summary>
         /// <returns></returns>
         public static string GetHostIP()
@@ -49,7 +49,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                 IpEntry = Dns.GetHostEntry(GetHostName());
                 for (int i = 0; i < IpEntry.AddressList.Length; i++)
                 {
-                    s += IpEntry.AddressList[i].ToString();
+                    if (s == "" && IpEntry.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) s += IpEntry.AddressList[i].ToString();
                 }
             }
             catch (Exception ex)
@@ -460,7 +460,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         public static bool isExistsDirectory(string strPath)
         { 
             bool result = false;
-            if (System.IO.Directory.Exists(@"C:\WINDOWS\Microsoft.NET\Framework\v3.5"))
+            if (System.IO.Directory.Exists(strPath))
             {
                 result = true;
             }
