@@ -258,7 +258,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
         {
             string RetSubst;
             int intCtntLen, intTempInter, intIndex, intEndIndex;
-            string strHaftCtnt, retStr;
+            string strHalfCtnt, retStr;
 
             if (strContent.Length < intCount) intCount = strContent.Length;
             RetSubst = "";
@@ -301,11 +301,11 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
                 {
                     intTempInter = strContent.IndexOf(strSearch);
                     if (intTempInter < 0) return "";
-                    strHaftCtnt = clsString.USubstring(strContent, intTempInter + strSearch.Length,
+                    strHalfCtnt = clsString.USubstring(strContent, intTempInter + strSearch.Length,
                         strContent.Length - (intTempInter + strSearch.Length));
-                    intEndIndex = strHaftCtnt.IndexOf(strEnd);
+                    intEndIndex = strHalfCtnt.IndexOf(strEnd);
                     if (intEndIndex < 0) return "";
-                    retStr = clsString.USubstring(strHaftCtnt, 0, intEndIndex);
+                    retStr = clsString.USubstring(strHalfCtnt, 0, intEndIndex);
                     if (intCount > 0) retStr = clsString.Uleft(retStr, intCount);
                     RetSubst = retStr;
 

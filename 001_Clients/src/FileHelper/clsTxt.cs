@@ -197,18 +197,18 @@ namespace Jalnero.Lib.Utility.FileHelper
 
                     //以="分开    
                     char[] charSeparator = new char[] { '=' };
-                    string[] charts = content.Split(charSeparator);
+                    string[] strParts = content.Split(charSeparator);
 
                     //添加
-                    dtOut.Rows.Add(new object[] { charts[0], charts[1] });
+                    dtOut.Rows.Add(new object[] { strParts[0], strParts[1] });
                 }
                 sr.Close();
 
                 //读取对应的数据
-                DataRow[] rowsCustomers = dtOut.Select("Name='" + (strName ?? "").Replace("'", "''") + "'");
+                DataRow[] drNames = dtOut.Select("Name='" + (strName ?? "").Replace("'", "''") + "'");
 
                 //返回
-                if (rowsCustomers.Length > 0) strValue = rowsCustomers[0]["Value"].ToString();
+                if (drNames.Length > 0) strValue = drNames[0]["Value"].ToString();
 
                 return strValue;
             }

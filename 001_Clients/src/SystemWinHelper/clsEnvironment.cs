@@ -166,20 +166,20 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         /// <returns></returns>
         public static bool IsLocal()
         {
-            bool yesfalse = false;
+            bool bIsLocal = false;
             try
             {
                 string machinename = Environment.MachineName;
                 if (clsString.UInStr(machinename.ToLower(), "local") > -1 || machinename.ToLower() == "localhost")
                 {
-                    yesfalse = true; 
+                    bIsLocal = true; 
                 }
             }
             catch (Exception ex)
             {
                 throw ex;
             }
-            return yesfalse;
+            return bIsLocal;
         }
 
         /// <summary>
@@ -439,16 +439,16 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         /// <returns></returns>
         public static  string WebRootPath(string strIn)
         {
-            string aa = strIn.Replace("\\bin", "");
-            aa = aa.Replace("\bin", "");
+            string strPath = strIn.Replace("\\bin", "");
+            strPath = strPath.Replace("\bin", "");
             int iLen = "\\".Length;//求出替换字符串长度
             //如果要排除最后一个字符，可以这样处理 
-            if (clsString.URight(aa, 1) == "\\")
-                aa = aa.Substring(0, aa.Length - 1);
-            if (clsString.URight(aa, 1) == "/")
-                aa = aa.Substring(0, aa.Length - 1);
+            if (clsString.URight(strPath, 1) == "\\")
+                strPath = strPath.Substring(0, strPath.Length - 1);
+            if (clsString.URight(strPath, 1) == "/")
+                strPath = strPath.Substring(0, strPath.Length - 1);
 
-            return aa;
+            return strPath;
         }
 
 

@@ -44,8 +44,8 @@ namespace DfClient
                     {
                         clsTxt.WriteLogTxt("","DfClientLog.txt", "Main", "WebService服务器连接成攻!");
                     }
-                    bool bm = clsUpdClientPublic.VersionValid();
-                    if (bm == true)
+                    bool bVersionValid = clsUpdClientPublic.VersionValid();
+                    if (bVersionValid == true)
                     {
                         clsUpdPublicShare.mArrUpdateExCopy = clsFactoryClient.GetUpdateExCopy();
                         clsUpdPublicShare.mArrUpdateExMd5 = clsFactoryClient.GetUpdateExMd5();

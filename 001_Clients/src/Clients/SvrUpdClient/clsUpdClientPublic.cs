@@ -296,13 +296,13 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
         public static bool IsDoUpdate(string strFile)
         {
             bool b = true;
-            bool bb = false;
+            bool bIsExCopy = false;
             string[] strcopy = clsUpdPublicShare.mArrUpdateExCopy;
             for (int i = 0; i < strcopy.Length; i++)
             {
-                if (strFile.IndexOf(strcopy[i]) > -1) bb = true;
+                if (strFile.IndexOf(strcopy[i]) > -1) bIsExCopy = true;
             }
-            if (bb) b = false;
+            if (bIsExCopy) b = false;
             return b;
         }
     }
