@@ -257,7 +257,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
         public static string GetSubString(string strContent, string strSearch, int intCount, string strEnd)
         {
             string RetSubst;
-            int intCtntLen, intTempInter, intIndex, intEndIndex;
+            int intTempInter, intEndIndex;
             string strHalfCtnt, retStr;
 
             if (strContent.Length < intCount) intCount = strContent.Length;

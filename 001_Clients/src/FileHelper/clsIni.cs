@@ -18,14 +18,14 @@ namespace Jalnero.Lib.Utility.FileHelper
         {
             //此方法用来取得INI檔的值;
             System.Text.StringBuilder MyStr = new System.Text.StringBuilder(500);
-            int i = GetPrivateProfileString(Section, strKey, "", MyStr, 500, strFile);
+            GetPrivateProfileString(Section, strKey, "", MyStr, 500, strFile);
             return MyStr.ToString();
         }
         public static string GetINI(string Section, string strKey, string strDefaultValue, string strFile)
         {
             //此方法用来取得INI檔的值;
             System.Text.StringBuilder MyStr = new System.Text.StringBuilder(500);
-            int i = GetPrivateProfileString(Section, strKey, strDefaultValue, MyStr, 500, strFile);
+            GetPrivateProfileString(Section, strKey, strDefaultValue, MyStr, 500, strFile);
             return MyStr.ToString();
         }
 
@@ -48,7 +48,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                 WriteINI(Section, strKey, strDefaultValue, strFileName, strPath);
             }
             System.Text.StringBuilder MyStr = new System.Text.StringBuilder(500);
-            int i = GetPrivateProfileString(Section, strKey, strDefaultValue, MyStr, 500, strFile);
+            GetPrivateProfileString(Section, strKey, strDefaultValue, MyStr, 500, strFile);
             return MyStr.ToString();
         }
         public static long WriteINI(string Section, string strKey, string strValue, string strFileName, string strPath)

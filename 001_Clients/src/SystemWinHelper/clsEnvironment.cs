@@ -44,9 +44,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
             string s = "";
             try
             {
-                s = "";
-                IPHostEntry IpEntry = new IPHostEntry();
-                IpEntry = Dns.GetHostEntry(GetHostName());
+                IPHostEntry IpEntry = Dns.GetHostEntry(GetHostName());
                 for (int i = 0; i < IpEntry.AddressList.Length; i++)
                 {
                     if (s == "" && IpEntry.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) s += IpEntry.AddressList[i].ToString();
@@ -441,7 +439,6 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         {
             string strPath = strIn.Replace("\\bin", "");
             strPath = strPath.Replace("\bin", "");
-            int iLen = "\\".Length;//求出替换字符串长度
             //如果要排除最后一个字符，可以这样处理 
             if (clsString.URight(strPath, 1) == "\\")
                 strPath = strPath.Substring(0, strPath.Length - 1);
@@ -610,7 +607,6 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
 
         public static void KillProcess(string processName)
         {
-            System.Diagnostics.Process myproc = new System.Diagnostics.Process();
             //得到所有打开的进程 
             try
             {
