@@ -117,7 +117,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
                 }
                 else
                 {
-                    retStr += strArr[i].ToString();
+                    retStr += strArr[i];
                 }
 
 

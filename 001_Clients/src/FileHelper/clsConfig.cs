@@ -37,7 +37,7 @@ namespace Jalnero.Lib.Utility.FileHelper
             try
             {
                 if (!string.IsNullOrEmpty(System.Configuration.ConfigurationManager.AppSettings[strSectionName]))
-                    retStr = System.Configuration.ConfigurationManager.AppSettings[strSectionName].ToString();
+                    retStr = System.Configuration.ConfigurationManager.AppSettings[strSectionName];
             }
             catch (Exception ex)
             {

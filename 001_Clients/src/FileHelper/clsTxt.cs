@@ -27,7 +27,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                     {
                         char[] charSeparator = new char[] { '\\' };
                         string[] strCreate = strFilePath.Split(charSeparator);
-                        int lenFile = strFilePath.IndexOf(strCreate[strCreate.Length - 1].ToString());
+                        int lenFile = strFilePath.IndexOf(strCreate[strCreate.Length - 1]);
                         string strCreatePath = strFilePath.Substring(0, lenFile);
                         if (!Directory.Exists(strCreatePath))
                         {
@@ -66,7 +66,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                     {
                         char[] charSeparator = new char[] { '\\' };
                         string[] strCreate = strFilePath.Split(charSeparator);
-                        int lenFile = strFilePath.IndexOf(strCreate[strCreate.Length - 1].ToString());
+                        int lenFile = strFilePath.IndexOf(strCreate[strCreate.Length - 1]);
                         string strCreatePath = strFilePath.Substring(0, lenFile);
                         if (!Directory.Exists(strCreatePath))
                         {
@@ -277,7 +277,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                 int j = 0;
                 do
                 {
-                    writer.WriteLine(j.ToString() + "-- " + dtInput.Columns[j].ColumnName.ToString() + " --> " + dtInput.Rows[i][j].ToString());
+                    writer.WriteLine(j.ToString() + "-- " + dtInput.Columns[j].ColumnName + " --> " + dtInput.Rows[i][j].ToString());
 
                     j++;
                 }
@@ -305,7 +305,7 @@ namespace Jalnero.Lib.Utility.FileHelper
             int i = 0;
             do
             {
-                writer.WriteLine(i.ToString() + "-- " + dsInput.Tables[i].TableName.ToString() + " --> " + dsInput.Tables[i].Rows.Count.ToString());
+                writer.WriteLine(i.ToString() + "-- " + dsInput.Tables[i].TableName + " --> " + dsInput.Tables[i].Rows.Count.ToString());
 
                 i++;
             }

@@ -110,7 +110,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                 {
                     string ProcessName = "";
                     string[] parts = clsString.USplit(strAppPath, "\\");
-                    ProcessName = clsString.USplit(parts[parts.Length - 1], ".exe")[0].ToString();
+                    ProcessName = clsString.USplit(parts[parts.Length - 1], ".exe")[0];
                     return isRunningInstance(ProcessName, strAppPath);
                 }
                 catch { return null; }
@@ -140,7 +140,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
 
                         if (process.Id != current.Id)
                         {
-                            strAppPath = clsString.USplit(strAppPath, ".exe")[0].ToString() + ".exe";
+                            strAppPath = clsString.USplit(strAppPath, ".exe")[0] + ".exe";
                             if (process.MainModule.FileName == strAppPath)
                             {
                                 return process;
@@ -480,14 +480,14 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                 }
                 else
                 {
-                    strPath = Application.StartupPath.ToString();
+                    strPath = Application.StartupPath;
                     strPath = strPath.Replace("\\Files_Exe", "");
                     strPath = strPath.Replace("\\Addins\\AddinsExe", "");
                 }
             }
             catch (Exception ex)
             {
-                strPath = Application.StartupPath.ToString();
+                strPath = Application.StartupPath;
                 throw ex;
             }
 
@@ -500,7 +500,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         /// <returns></returns>
         public static string GetMainRootPath()
         {
-            string strPath = Application.StartupPath.ToString();
+            string strPath = Application.StartupPath;
             try
             {
                 strPath = strPath.Replace("\\Files_Exe", "");
@@ -519,7 +519,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         /// <returns></returns>
         public static string GetBaseClassPath()
         {
-            string strPath = Application.StartupPath.ToString();
+            string strPath = Application.StartupPath;
             try
             {
                 strPath = GetMainRootPath().Replace("DortarenWinApp", "DortarenBaseClass");

@@ -144,7 +144,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                                 if (IsSuccessful)
                                 {
                                     lblMsg1_Text = "正在更新";
-                                    lblMsg2_Text = (strFilePath + "\\" + strFile.Substring(4)).ToString().Remove(0, Application.StartupPath.Length);
+                                    lblMsg2_Text = (strFilePath + "\\" + strFile.Substring(4)).Remove(0, Application.StartupPath.Length);
                                     if (System.IO.File.Exists(strFilePath + "\\" + strFile.Substring(4)))
                                     {
                                         try
@@ -156,7 +156,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
 
                                         }
                                     }
-                                    File.Move(strFiles[i].ToString(), strFilePath + "\\" + strFile.Substring(4));
+                                    File.Move(strFiles[i], strFilePath + "\\" + strFile.Substring(4));
                                     File.SetAttributes(strFilePath + "\\" + strFile.Substring(4), FileAttributes.Normal);
                                 }
                                 else
@@ -164,7 +164,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                                     lblMsg1_Text = "更新不成功，正在清除臨時文件";
                                     lblMsg2_Text = "";
                                 }
-                                FileDelete(strFiles[i].ToString());
+                                FileDelete(strFiles[i]);
 
                             }
                         }
