@@ -617,7 +617,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                     thisproc.Kill();
                 }
             }
-            catch (Exception Exc)
+            catch
             {
 
             }
