@@ -47,7 +47,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                 IPHostEntry IpEntry = Dns.GetHostEntry(GetHostName());
                 for (int i = 0; i < IpEntry.AddressList.Length; i++)
                 {
-                    if (s == "" && IpEntry.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) s += IpEntry.AddressList[i].ToString();
+                    if (s == "" && IpEntry.AddressList[i].AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork) s = IpEntry.AddressList[i].ToString();
                 }
             }
             catch (Exception ex)
