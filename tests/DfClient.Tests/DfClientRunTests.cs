@@ -27,7 +27,7 @@ namespace DfClient.Tests
                 File.Copy(strFile, Path.Combine(mStrClient, Path.GetFileName(strFile)));
             }
             // the StartApp program of the settings: records the arguments it was started with
-            File.WriteAllText(Path.Combine(mStrClient, "DfApp.exe"), "#!/bin/sh\necho \"$@\" > started.txt\n");
+            File.WriteAllText(Path.Combine(mStrClient, "DfApp.exe"), "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/started.txt\"\n");
             Process.Start("chmod", "+x \"" + Path.Combine(mStrClient, "DfApp.exe") + "\"").WaitForExit();
         }
 
@@ -58,11 +58,12 @@ namespace DfClient.Tests
             Assert.StartsWith("DfWsServer ready", mServer.StandardOutput.ReadLine());
         }
 
-        private string RunClient()
+        // from the client's folder, or another working folder; DfApp is to be started unless bStartFails
+        private string RunClient(string strWorkDir = null, bool bStartFails = false)
         {
             File.Delete(Path.Combine(mStrClient, "started.txt"));
-            ProcessStartInfo psi = new ProcessStartInfo("mono", "DfClient.exe a1 b2");
-            psi.WorkingDirectory = mStrClient;
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(mStrClient, "DfClient.exe") + "\" a1 b2");
+            psi.WorkingDirectory = strWorkDir ?? mStrClient;
             psi.UseShellExecute = false;
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process p = Process.Start(psi))
@@ -71,6 +72,7 @@ namespace DfClient.Tests
                 if (!bEnded) p.Kill();
                 Assert.True(bEnded, "DfClient did not end: " + ClientFile("DfClientLog.txt"));
             }
+            if (bStartFails) return ClientFile("DfClientLog.txt");
             for (int i = 0; i < 50 && !File.Exists(Path.Combine(mStrClient, "started.txt")); i++) Thread.Sleep(100);
             Assert.Equal(" a1 b2", " " + ClientFile("started.txt").Trim());
             return ClientFile("DfClientLog.txt");
@@ -112,7 +114,7 @@ namespace DfClient.Tests
             UpdateFolders("");
             Assert.Contains("共4个文件要更新，成功3个.", ClientFile("DfClientLog.txt"));
 
-            Assert.Contains("共4个文件要更新，成功0个.", RunClient());
+            Assert.Contains("共4个文件要更新，成功0个.", RunClient(mStrRoot));
         }
 
         [Fact]
@@ -122,9 +124,12 @@ namespace DfClient.Tests
         }
 
         [Fact]
-        public void NoServer_LogsAndExits_AndStillStartsTheApp()
+        public void NoServer_LogsAndExits_AndStillStartsTheApp_OrLogsWhyItCouldNot()
         {
             Assert.Contains("WebService服务器连接失败,退出!", RunClient());
+
+            Process.Start("chmod", "-x \"" + Path.Combine(mStrClient, "DfApp.exe") + "\"").WaitForExit();
+            Assert.Contains("System.ComponentModel.Win32Exception", RunClient(null, true));
         }
     }
 }

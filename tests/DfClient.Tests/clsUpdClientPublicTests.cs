@@ -78,23 +78,51 @@ namespace DfClient.Tests
         }
 
         [Fact]
-        public void TransactFile_PromotesEveryTmpFileOnSuccess_AndRemovesThemOnFailure()
+        public void TmpFilesDelete_DeletesOnlyNamesThatBeginWithTheTmpMarker()
+        {
+            NewFile("tmp_a.txt", "x");
+            NewFile("my_tmp_notes.txt", "x");
+            clsUpdClientPublic.mFileListClient = FileList("tmp_a.txt", "my_tmp_notes.txt");
+
+            clsUpdClientPublic.TmpFilesDelete();
+
+            Assert.False(File.Exists(Path.Combine(mStrPath, "tmp_a.txt")));
+            Assert.True(File.Exists(Path.Combine(mStrPath, "my_tmp_notes.txt")));
+        }
+
+        [Fact]
+        public void TransactFile_PromotesEveryTmpFileOnSuccess_LogsOneItCannotPromote_AndRemovesThemOnFailure()
         {
             clsUpdClientPublic.mCurAPPName = "DfClient";
+            string strLog = Path.Combine(Application.StartupPath, "DfClientLog.txt");
+            File.WriteAllText(strLog, "");
             NewFile("a.txt", "old");
             NewFile("tmp_a.txt", "new");
             NewFile("tmp_b.txt", "new");
+            NewFile("tmp_c.txt", "new");
+            Directory.CreateDirectory(Path.Combine(mStrPath, "c.txt"));
 
             clsUpdClientPublic.TransactFile(true, mStrPath);
 
             Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "a.txt")));
             Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "b.txt")));
+            Assert.Equal(4, clsUpdClientPublic.probar_Value);
+            Assert.Contains("Method Name: TransactFile", File.ReadAllText(strLog));
+            File.Delete(strLog);
             NewFile("tmp_a.txt", "newer");
 
             clsUpdClientPublic.TransactFile(false, mStrPath);
 
             Assert.Equal("new", File.ReadAllText(Path.Combine(mStrPath, "a.txt")));
             Assert.Empty(Directory.GetFiles(mStrPath, "tmp_*"));
+        }
+
+        [Fact]
+        public void WebService_WithoutItsEndpointSetting_IsReportedClosed_OrGivesTheRealError()
+        {
+            // the test host's App.config names no BasicHttpBinding_IFactory endpoint
+            Assert.Equal("WebServiceClosed", clsFactoryClient.GetUpdateVersion());
+            Assert.Throws<InvalidOperationException>(() => clsFactoryClient.GetUpdateFileList());
         }
 
         [Fact]

@@ -88,9 +88,9 @@ namespace DfClient
                 clsTxt.WriteLogTxt("", "DfClientLog.txt", "AppDomain_ProcessExit", "System Quit!");
                 clsUpdClientPublic.StartApp(mStrArgs);
             }
-            catch
+            catch (Exception ex)
             {
-                clsTxt.WriteLogTxt("", "DfClientLog.txt", "AppDomain_ProcessExit", e.ToString());
+                clsTxt.WriteLogTxt("", "DfClientLog.txt", "AppDomain_ProcessExit", ex.ToString());
             }
         }
         

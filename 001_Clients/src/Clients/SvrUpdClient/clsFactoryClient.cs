@@ -18,7 +18,7 @@ namespace Jalnero.Lib.SvrUpdClient
             }
             catch (Exception ex)
             {
-                Proxy.Abort();
+                if (Proxy != null) Proxy.Abort();
                 throw ex;
             }
             return dtReturn;
@@ -35,7 +35,7 @@ namespace Jalnero.Lib.SvrUpdClient
                 strReturn = Proxy.GetUpdateVersion();
                 Proxy.Close();
             }
-            catch { Proxy.Abort(); return "WebServiceClosed"; }
+            catch { if (Proxy != null) Proxy.Abort(); return "WebServiceClosed"; }
 
             return strReturn;
         }
@@ -52,7 +52,7 @@ namespace Jalnero.Lib.SvrUpdClient
             }
             catch (Exception ex)
             {
-                Proxy.Abort();
+                if (Proxy != null) Proxy.Abort();
                 throw ex;
             }
             return strReturn;
@@ -71,7 +71,7 @@ namespace Jalnero.Lib.SvrUpdClient
            }
            catch (Exception ex)
            {
-               Proxy.Abort();
+               if (Proxy != null) Proxy.Abort();
                throw ex;
            }
            return strReturn;
@@ -90,7 +90,7 @@ namespace Jalnero.Lib.SvrUpdClient
             }
             catch (Exception ex)
             {
-                Proxy.Abort();
+                if (Proxy != null) Proxy.Abort();
                 throw ex;
             }
             return strReturn;

@@ -58,10 +58,12 @@ namespace Jalnero.Lib.SvrUpdClient
                         string strFileLocaleDir = System.IO.Path.GetDirectoryName(Application.StartupPath + strServerPath);
                         if (!System.IO.Directory.Exists(strFileLocaleDir)) System.IO.Directory.CreateDirectory(strFileLocaleDir);
                         string strDoFileName = System.IO.Path.GetFileName(Application.StartupPath + strServerPath);
-                        System.IO.FileStream fs = new System.IO.FileStream(strFileLocaleDir + "\\tmp_" + strDoFileName, System.IO.FileMode.OpenOrCreate);
-                        byte[] b = clsFactoryClient.ReadByteFromFile(strServerPath);
-                        fs.Write(b, 0, b.Length);
-                        fs.Close();
+                        using (System.IO.FileStream fs = new System.IO.FileStream(strFileLocaleDir + "\\tmp_" + strDoFileName, System.IO.FileMode.OpenOrCreate))
+                        {
+                            byte[] b = clsFactoryClient.ReadByteFromFile(strServerPath);
+                            fs.Write(b, 0, b.Length);
+                            fs.SetLength(b.Length);
+                        }
                         System.IO.File.SetAttributes(strFileLocaleDir + "\\tmp_" + strDoFileName, System.IO.FileAttributes.Hidden);
                         System.IO.File.SetLastWriteTime(strFileLocaleDir + "\\tmp_" + strDoFileName, DateTime.Parse(drEach["uFileUpDtime"].ToString()));
                         clsUpdClientPublic.FileDelete(strFileLocaleDir + "\\" + strDoFileName);

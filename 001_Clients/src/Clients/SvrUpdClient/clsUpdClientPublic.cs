@@ -107,7 +107,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
         public static void StartApp(string strArgs)
         {
             if (File.Exists(Application.StartupPath + "\\" + Utility.FileHelper.clsConfig.GetKeyValue("StartApp")))
-                Process.Start(Utility.FileHelper.clsConfig.GetKeyValue("StartApp"), strArgs);
+                Process.Start(Application.StartupPath + "\\" + Utility.FileHelper.clsConfig.GetKeyValue("StartApp"), strArgs);
             else MessageBox.Show("启动程序不存在,请联系管理员!");
         }
 
@@ -132,7 +132,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                     Application.DoEvents();
                     //更新进度条UI
                     clsUpdClientPublic.probar_Maximum = strFiles.Length;
-                    clsUpdClientPublic.probar_Value = 1;
+                    clsUpdClientPublic.probar_Value = i + 1;
                     try
                     {
                         string strFile = System.IO.Path.GetFileName(strFiles[i]);
@@ -169,8 +169,9 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        Utility.FileHelper.clsTxt.WriteLogTxt("", "DfClientLog.txt", "TransactFile", ex.ToString());
                     }
                 }
             }
@@ -237,7 +238,7 @@ namespace Jalnero.Lib.BaseShareSec.ModuleBase.FileUpdateModule
                 {
                     string strDirectory = mFileListClient.Rows[i]["uFileDirectory"].ToString();
                     string strFileName = mFileListClient.Rows[i]["uFileName"].ToString();
-                    if (strFileName.IndexOf("tmp_") > -1)
+                    if (strFileName.IndexOf("tmp_") == 0)
                     {//如果是tmp_文件
                         string strPath = Application.StartupPath + strDirectory + "\\" + strFileName;
                         try

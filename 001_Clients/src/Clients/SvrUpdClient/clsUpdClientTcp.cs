@@ -125,10 +125,12 @@ namespace Jalnero.Lib.SvrUpdClient
                         string strFileLocaleDir = System.IO.Path.GetDirectoryName(Application.StartupPath + strFilePath);
                         if (!Directory.Exists(strFileLocaleDir)) System.IO.Directory.CreateDirectory(strFileLocaleDir);
                         string strFileName = System.IO.Path.GetFileName(Application.StartupPath + strFilePath);
-                        FileStream fs = new FileStream(strFileLocaleDir + "\\tmp_" + strFileName, FileMode.OpenOrCreate);
-                        byte[] b = clsByte.Decompress(ahTCPCommand.ByteForFile);
-                        fs.Write(b, 0, b.Length);
-                        fs.Close();
+                        using (FileStream fs = new FileStream(strFileLocaleDir + "\\tmp_" + strFileName, FileMode.OpenOrCreate))
+                        {
+                            byte[] b = clsByte.Decompress(ahTCPCommand.ByteForFile);
+                            fs.Write(b, 0, b.Length);
+                            fs.SetLength(b.Length);
+                        }
                         File.SetAttributes(strFileLocaleDir + "\\tmp_" + strFileName, FileAttributes.Hidden);
 
                         DataRow[] drServer = clsUpdClientPublic.mFileListServer.Select("uFileDirectory='" + strFilePath.Replace("\\" + strFileName, "").Replace("'", "''") + "' and uFileName='" + strFileName.Replace("'", "''") + "'");
