@@ -37,6 +37,7 @@ namespace DfClient.Tests
         {
             Assert.Equal("C:\\Web\\Site", clsEnvironment.WebRootPath("C:\\Web\\Site\\bin\\"));
             Assert.Equal("http://host/site", clsEnvironment.WebRootPath("http://host/site/"));
+            Assert.Equal("http://host/site", clsEnvironment.WebRootPath("http://host/site/bin/"));
             Assert.Equal(Application.StartupPath, clsEnvironment.GetMainRootPath());
             Assert.True(clsEnvironment.isExistsDirectory(Application.StartupPath));
             Assert.False(clsEnvironment.isExistsDirectory(Application.StartupPath + "\\nosuchdir"));

@@ -11,6 +11,10 @@ namespace DfClient.Tests
             Assert.Equal(new string[] { "a", "", "b" }, clsString.USplit("a::::b::", "::"));
             Assert.Null(clsString.USplit("", ","));
             Assert.Equal("Name", clsString.GetFieldName("txt_Name"));
+            Assert.Equal("Name_txt_Old", clsString.GetFieldName("txt_Name_txt_Old"));
+            Assert.Equal("Name", clsString.GetFieldName("Name"));
+            Assert.Equal(1, clsString.GetIndexArr(new string[] { "a", "b" }, "b"));
+            Assert.Equal(-1, clsString.GetIndexArr(new string[] { "a", "b" }, "c"));
         }
 
         [Fact]
@@ -35,6 +39,7 @@ namespace DfClient.Tests
         {
             Assert.Equal("007", clsString.IntToString(7, 3));
             Assert.Equal("abc - def - g", clsString.WrapStr("abcdefg", "3"));
+            Assert.Equal("abc - def", clsString.WrapStr("abcdef", "3"));
             Assert.Equal("ab**", clsString.FillSpaces("ab", 4, "*"));
             Assert.Equal("abcde", clsString.FillSpaces("abcde", 4, "*"));
             Assert.Equal("a\n^b\n", clsString.ArrayToString(new string[] { "a", "b" }));

@@ -24,15 +24,17 @@ namespace DfClient.Tests
 
             clsTxt.WriteToTxt(strFile, false, "line1");
             clsTxt.WriteToTxt(strFile, true, "line2", "ASCII");
+            clsTxt.WriteToTxt(mStrDir + "\\b.txt", true, "line1");
 
             Assert.Equal("line1\r\nline2\r\n", clsTxt.ReadFromTxt(strFile));
+            Assert.Equal("line1\r\n", clsTxt.ReadFromTxt(mStrDir + "\\b.txt"));
         }
 
         [Fact]
         public void PositionAndNodeFiles_WriteOnlyWhereTheyExist_NegativesBecomeZero()
         {
             string strFile = mStrDir + "\\pos.txt";
-            clsTxt.WritePositionToTxt(strFile, 5, 6);
+            Assert.Equal("", clsTxt.WritePositionToTxt(strFile, 5, 6));
             Assert.False(File.Exists(strFile));
             clsTxt.WriteToTxt(strFile, false, "");
 
@@ -42,8 +44,10 @@ namespace DfClient.Tests
             Assert.Equal(new Point(0, 0), clsTxt.ReadPositionFromTxt(strFile));
 
             clsTxt.WriteNodeToTxt(strFile, "Server", "10.0.0.1");
-            Assert.Equal("10.0.0.1", clsTxt.ReadNodeFromTxt(strFile, "Server").Trim());
+            Assert.Equal("10.0.0.1", clsTxt.ReadNodeFromTxt(strFile, "Server"));
             Assert.Equal("", clsTxt.ReadNodeFromTxt(strFile, "Port"));
+            File.WriteAllText(strFile, "Port = 8731");
+            Assert.Equal("8731", clsTxt.ReadNodeFromTxt(strFile, "Port"));
         }
 
         [Fact]
@@ -86,11 +90,14 @@ namespace DfClient.Tests
             clsTxt.OutputFileMsg(strId, "Title", "Content");
             clsTxt.OutputTable(strId, dt);
             clsTxt.OutputDataset(strId, ds);
+            clsTxt.OutputTable(strId + "e", new DataTable());
+            clsTxt.OutputDataset(strId + "e", new DataSet());
 
             Assert.Contains("Content", File.ReadAllText("ErrorInfo" + strId + ".txt"));
             Assert.Contains("0-- uName --> pc1", File.ReadAllText("OutputTable" + strId + ".txt"));
             Assert.Contains("0-- T1 --> 1", File.ReadAllText(strId + ".txt"));
-            foreach (string strFile in new string[] { "ErrorInfo" + strId + ".txt", "OutputTable" + strId + ".txt", strId + ".txt" }) File.Delete(strFile);
+            Assert.Contains("Table Counts:  0", File.ReadAllText(strId + "e.txt"));
+            foreach (string strFile in new string[] { "ErrorInfo" + strId + ".txt", "OutputTable" + strId + ".txt", strId + ".txt", "OutputTable" + strId + "e.txt", strId + "e.txt" }) File.Delete(strFile);
         }
     }
 }

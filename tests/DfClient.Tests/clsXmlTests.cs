@@ -74,6 +74,29 @@ namespace DfClient.Tests
         }
 
         [Fact]
+        public void WebResources_AMissingFileOrNodeGivesEmptyText()
+        {
+            // a domain laid out as a web site's: HttpRuntime.BinDirectory is <site>/bin/
+            string strSite = Path.Combine(Path.GetTempPath(), "dfweb_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(strSite, "bin"));
+            File.WriteAllText(Path.Combine(strSite, "bin", "Res.xml"), "<Resource><Title>更新</Title></Resource>");
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            setup.PrivateBinPath = "bin";
+            AppDomain domain = AppDomain.CreateDomain("DfWeb", null, setup);
+            domain.SetData(".appPath", strSite + Path.DirectorySeparatorChar);
+            try
+            {
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("strText", clsXml.GetNodeStr("Res", "Resource/Title") + "|" + clsXml.GetNodeStr("Res", "Resource/Tips") + "|" + clsXml.GetString("NoSuchRes", "frmUpdate", "CN", "Title")));
+                Assert.Equal("更新||", domain.GetData("strText"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(strSite, true);
+            }
+        }
+
+        [Fact]
         public void GetConfigKey_ReadsTheAppsConfig_MissingKeyGivesEmpty()
         {
             Assert.Equal("DfDb", clsConfig.GetConfigKey("ConnID"));

@@ -10,7 +10,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
             try
             {
                 string[] strArr = clsString.USplit(CtrlName, "_");
-                retStr = CtrlName.Replace(strArr[0] + "_", "");
+                retStr = CtrlName.IndexOf("_") > -1 ? CtrlName.Substring(strArr[0].Length + 1) : CtrlName;
             }
             catch (Exception ex)
             {
@@ -155,7 +155,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
             int iL = Convert.ToInt32(strcount);
             if (str1.Length > iL)
             {
-                for (i = 0; i <= str1.Length / iL - 1; i++)
+                for (i = 0; i <= (str1.Length - 1) / iL - 1; i++)
                 {
                     strR += clsString.USubstring(str1, i * iL, iL);
                     strR += " - ";
@@ -349,7 +349,7 @@ namespace Jalnero.Lib.Utility.DataTypeHelper
 
         public static int GetIndexArr(string[] strArr, string strItem)
         {
-            int retInt = 0;
+            int retInt = -1;
             try
             {
                 int i;

@@ -35,7 +35,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                         }
 
                         FileStream fs = File.Create(strFilePath);
-                        Byte[] info = Encoding.Default.GetBytes(" ".ToCharArray());
+                        Byte[] info = Encoding.Default.GetBytes("".ToCharArray());
                         fs.Write(info, 0, info.Length);
                         fs.Close();
                         fs = null;
@@ -45,8 +45,8 @@ namespace Jalnero.Lib.Utility.FileHelper
                     writer.WriteLine(strText);
                     writer.Flush();
                     writer.Close();
+                    mstrMsg = "Successful.";
                 }
-                mstrMsg = "Successful.";
             }
             catch (OleDbException bugerr)
             {
@@ -74,7 +74,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                         }
 
                         FileStream fs = File.Create(strFilePath);
-                        Byte[] info = Encoding.Default.GetBytes(" ".ToCharArray());
+                        Byte[] info = Encoding.Default.GetBytes("".ToCharArray());
                         fs.Write(info, 0, info.Length);
                         fs.Close();
                         fs = null;
@@ -84,8 +84,8 @@ namespace Jalnero.Lib.Utility.FileHelper
                     writer.WriteLine(strText);
                     writer.Flush();
                     writer.Close();
+                    mstrMsg = "Successful.";
                 }
-                mstrMsg = "Successful.";
             }
             catch (OleDbException bugerr)
             {
@@ -149,7 +149,7 @@ namespace Jalnero.Lib.Utility.FileHelper
 
         public static string WritePositionToTxt(string strFilePath, int x, int y)
         {
-            string mstrMsg;
+            string mstrMsg = "";
             string x_string = "";
             string y_string = "";
             try
@@ -163,8 +163,8 @@ namespace Jalnero.Lib.Utility.FileHelper
                     writer.WriteLine(x_string + "," + y_string);//只有一行，将之前的数据清除
                     writer.Flush();
                     writer.Close();
+                    mstrMsg = "Successful.";
                 }
-                mstrMsg = "Successful.";
             }
             catch (OleDbException bugerr)
             {
@@ -200,7 +200,7 @@ namespace Jalnero.Lib.Utility.FileHelper
                     string[] strParts = content.Split(charSeparator);
 
                     //添加
-                    dtOut.Rows.Add(new object[] { strParts[0], strParts[1] });
+                    dtOut.Rows.Add(new object[] { strParts[0].Trim(), strParts[1].Trim() });
                 }
                 sr.Close();
 
@@ -221,7 +221,7 @@ namespace Jalnero.Lib.Utility.FileHelper
         //写节点
         public static string WriteNodeToTxt(string strFilePath, string strName, string strValue)
         {
-            string mstrMsg;
+            string mstrMsg = "";
             try
             {
                 //只能专改写一行时用
@@ -232,8 +232,8 @@ namespace Jalnero.Lib.Utility.FileHelper
                     writer.WriteLine(strName + "=" + strValue);
                     writer.Flush();
                     writer.Close();
+                    mstrMsg = "Successful.";
                 }
-                mstrMsg = "Successful.";
             }
             catch (OleDbException bugerr)
             {
@@ -269,23 +269,21 @@ namespace Jalnero.Lib.Utility.FileHelper
             StreamWriter writer = new StreamWriter("OutputTable" + MsgID + ".txt");
 
             int i = 0;
-            do
+            while (i != dtInput.Rows.Count)
             {
                 writer.WriteLine(" ");
                 writer.WriteLine("Row: " + i.ToString() + " -------------------");
 
                 int j = 0;
-                do
+                while (j != dtInput.Columns.Count)
                 {
                     writer.WriteLine(j.ToString() + "-- " + dtInput.Columns[j].ColumnName + " --> " + dtInput.Rows[i][j].ToString());
 
                     j++;
                 }
-                while (j != dtInput.Columns.Count);
 
                 i++;
             }
-            while (i != dtInput.Rows.Count);
 
             writer.Flush();
             writer.Close();
@@ -303,13 +301,12 @@ namespace Jalnero.Lib.Utility.FileHelper
             writer.WriteLine("-------------------");
 
             int i = 0;
-            do
+            while (i != dsInput.Tables.Count)
             {
                 writer.WriteLine(i.ToString() + "-- " + dsInput.Tables[i].TableName + " --> " + dsInput.Tables[i].Rows.Count.ToString());
 
                 i++;
             }
-            while (i != dsInput.Tables.Count);
 
             writer.WriteLine("-------------------");
 

@@ -114,7 +114,7 @@ namespace Jalnero.Lib.Utility.FileHelper
 
                 dsResource = GetDataset(strXMLName, "LanguageID='" + (ID ?? "").Replace("'", "''") + "' and FormID='" + FormID.ToLower().Replace("'", "''") + "'");
 
-                if (dsResource.Tables[0].Rows.Count > 0)
+                if (dsResource.Tables.Count > 0 && dsResource.Tables[0].Rows.Count > 0)
                 {
                     strReturn = dsResource.Tables[0].Rows[0][FieldName].ToString();
                 }
@@ -154,7 +154,7 @@ namespace Jalnero.Lib.Utility.FileHelper
 
             XmlNode node = doc.SelectSingleNode(strNode);
 
-            return node.InnerText;
+            return node == null ? "" : node.InnerText;
         }
 
         //从XML中找到Key值--只返回

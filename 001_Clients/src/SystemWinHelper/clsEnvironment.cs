@@ -141,10 +141,14 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                         if (process.Id != current.Id)
                         {
                             strAppPath = clsString.USplit(strAppPath, ".exe")[0] + ".exe";
-                            if (process.MainModule.FileName == strAppPath)
+                            try
                             {
-                                return process;
+                                if (process.MainModule.FileName == strAppPath)
+                                {
+                                    return process;
+                                }
                             }
+                            catch { continue; }
                         }
                     }
                 }
@@ -438,7 +442,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
         public static  string WebRootPath(string strIn)
         {
             string strPath = strIn.Replace("\\bin", "");
-            strPath = strPath.Replace("\bin", "");
+            strPath = strPath.Replace("/bin", "");
             //如果要排除最后一个字符，可以这样处理 
             if (clsString.URight(strPath, 1) == "\\")
                 strPath = strPath.Substring(0, strPath.Length - 1);
@@ -607,6 +611,7 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
 
         public static void KillProcess(string processName)
         {
+            Exception exKill = null;
             //得到所有打开的进程 
             try
             {
@@ -614,13 +619,21 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                 foreach (Process thisproc in Process.GetProcessesByName(processName))
                 {
                     //立即杀死进程 
-                    thisproc.Kill();
+                    try
+                    {
+                        thisproc.Kill();
+                    }
+                    catch (Exception ex)
+                    {
+                        exKill = ex;
+                    }
                 }
             }
             catch
             {
 
             }
+            if (exKill != null) throw exKill;
         }
 
         public static void Auto32And64(string dllpath, string dll32, string dll64)
@@ -634,9 +647,10 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                     }
                     File.Copy(dll32, dllpath, true);
                 }
-                catch
+                catch (Exception ex)
                 {
                     Console.WriteLine("ERR");
+                    throw ex;
                 }
 
             }
@@ -649,9 +663,10 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
                     }
                     File.Copy(dll64, dllpath, true);
                 }
-                catch
+                catch (Exception ex)
                 {
                     Console.WriteLine("ERR");
+                    throw ex;
                 }
             }
         }
@@ -688,12 +703,15 @@ namespace Jalnero.Lib.Utility.SystemWinHelper
             {
                 Uri url = new Uri("http://iframe.ip138.com/ic.asp");
                 System.Net.WebRequest wr = System.Net.WebRequest.Create(url);
-                System.IO.Stream s = wr.GetResponse().GetResponseStream();
-                System.IO.StreamReader sr = new System.IO.StreamReader(s, System.Text.Encoding.Default);
-                string all = sr.ReadToEnd(); //读取网站的数据
-                tempip = clsString.GetSubString(all, "[", 200, "]");
-                sr.Close();
-                s.Close();
+                using (System.Net.WebResponse wresp = wr.GetResponse())
+                {
+                    System.IO.Stream s = wresp.GetResponseStream();
+                    System.IO.StreamReader sr = new System.IO.StreamReader(s, System.Text.Encoding.Default);
+                    string all = sr.ReadToEnd(); //读取网站的数据
+                    tempip = clsString.GetSubString(all, "[", 200, "]");
+                    sr.Close();
+                    s.Close();
+                }
             }
             catch
             {
